@@ -2,7 +2,6 @@ using Godot;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NewspaperReader;
 
 namespace TheMisinformant
 {
@@ -131,7 +130,7 @@ namespace TheMisinformant
     }
 
     // Articles
-    public List<Article> Articles { get; set; } = new List<Article>();
+    public List<NewspaperReader.Article> Articles { get; set; } = new List<NewspaperReader.Article>();
 
     // Flavour
     public List<string> flavourSentences { get; set; } = new List<string>();
