@@ -73,6 +73,10 @@ namespace TheMisinformant
             gameScene.NewspaperDownCompleteReport += OnNewspaperDownCompleteReport;
             gameScene.NewspaperDownCompleteLoss += OnNewspaperDownCompleteLoss;
             gameScene.NewspaperDownCompleteVictory += OnNewspaperDownCompleteVictory;
+
+            // Connects the timer only once to make sure there is no double timer
+            gameTimer.Timeout += TimerTick;
+            GD.Print("Timer signal connected.");
         }
 
         // Starts the month countdown
@@ -80,10 +84,6 @@ namespace TheMisinformant
         {
             // WaitTime must be set before Start, because Start(-1) uses the current WaitTime.
             SetupTimerForCurrentMonth();
-
-            // Connects the timer only once to make sure there is no double timer
-            gameTimer.Timeout += TimerTick;
-            GD.Print("Timer signal connected.");
 
             // Starts the timer
             gameTimer.Start(-1);

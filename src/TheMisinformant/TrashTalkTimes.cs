@@ -10,7 +10,6 @@ namespace TheMisinformant
 
         public override void _Ready()
         {
-            tween = CreateTween();
             CalculateTargetPosition();
             Position = initialPosition;
         }
@@ -33,12 +32,15 @@ namespace TheMisinformant
 
         public void UpAnimation()
         {
-            // Both animations append to the one tween made in _Ready, so they run in call order.
+            // A tween with no step is dropped on its next frame, so it is made here, when a slide is
+            // asked for. Both animations append to it while it runs, so they run in call order.
+            if (tween == null || !tween.IsValid()) tween = CreateTween();
             tween.TweenProperty(this, "position", targetPosition, 1.0f);
         }
 
         public void DownAnimation()
         {
+            if (tween == null || !tween.IsValid()) tween = CreateTween();
             tween.TweenProperty(this, "position", initialPosition, 1.0f);
         }
     }

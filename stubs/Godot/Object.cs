@@ -29,7 +29,9 @@ namespace Godot
         public Error Connect(StringName signal, Callable callable, uint flags = 0)
         {
             if (!_signals.TryGetValue(signal, out var list)) _signals[signal] = list = new();
-            if (list.Any(c => c.callable.Equals(callable)))
+            // A delegate (a C# event's +=) gets a connection of its own each time, as Godot's
+            // managed callables do; an object and method name is connected once.
+            if (callable.Delegate == null && list.Any(c => c.callable.Equals(callable)))
             {
                 GD.PrintErr($"ERROR: Signal '{signal}' is already connected to the given callable '{callable.Method}'.");
                 return Error.Failed;
@@ -40,7 +42,9 @@ namespace Godot
 
         public void Disconnect(StringName signal, Callable callable)
         {
-            if (!(_signals.TryGetValue(signal, out var list) && list.RemoveAll(c => c.callable.Equals(callable)) > 0))
+            int index = _signals.TryGetValue(signal, out var list) ? list.FindIndex(c => c.callable.Equals(callable)) : -1;
+            if (index >= 0) list.RemoveAt(index);
+            else
                 GD.PrintErr($"ERROR: Attempt to disconnect a nonexistent connection from '{signal}'.");
         }
 

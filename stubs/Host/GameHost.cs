@@ -23,7 +23,7 @@ namespace Host
             var root = Scenes.Create(scene) ?? throw new ArgumentException($"Unknown scene or node class '{scene}'.");
             Tree.CurrentScene = root;
             Tree.Root.AddChild(root);
-            Tree.FlushDeferred();
+            Tree.Step();
         }
 
         private static string FindResDir()
@@ -101,6 +101,7 @@ namespace Host
             if (node is Godot.Range range) line.Append($" value={range.Value}");
             if (node is AnimationPlayer player) line.Append($" animation=\"{player.CurrentAnimation}\" last=\"{player.AssignedAnimation}\"");
             if (node is AudioStreamPlayer sound) line.Append($" playing={sound.Playing}");
+            if (node is Sprite2D sprite) line.Append($" texture=\"{sprite.Texture?.ResourcePath}\"");
             if (node is Node2D n2) line.Append($" position={n2.Position}");
             if (node is Control c) line.Append($" position={c.Position}");
             return line.ToString();
