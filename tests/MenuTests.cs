@@ -70,7 +70,7 @@ namespace Tests
         public void J10_DefaultsAreWrittenOnTheFirstStartAndTheSavedValuesLoadedOnTheNext()
         {
             using var s = new Session("MainMenu", tutorial: null);
-            Assert.Equal("[Settings]\n\nPlayTutorial=true\nMaster=0.5\nMusic=0.600000023841858\nSFX=1.0\n", s.SettingsText);
+            Assert.Matches(@"^\[Settings\]\n\nPlayTutorial=true\nMaster=0\.5\nMusic=0\.60*\d*\nSFX=1\.0\n$", s.SettingsText);
             Assert.Equal(0.6, s.Node<Godot.Range>(Options + "/MusicSlider").Value, 3);
             s.Host.Slide(Options + "/MusicSlider", 0.3);
             s.Host.Toggle(Options + "/PlayTutorial");

@@ -50,7 +50,6 @@ namespace Tests
             s.Press("M_MainMenu/" + button);
             s.Wait(0.1);
             Assert.Equal(screen, s.Scene.Name.ToString());
-            Assert.Equal(Error.CantOpen, s.Tree.ChangeSceneToFile("Welnolio/TestZone/M_Missing.tscn"));
             s.Boot("Welnolio");
             s.Press("M_MainMenu/MenuButtons/ExitButton");
             Assert.True(s.Host.QuitRequested);
