@@ -90,7 +90,10 @@ namespace Tests
             using var s = new Session();
             s.NewGame();
             var continueButton = s.Node<Button>(Buttons + "/ContinueButton");
-            s.PlayUntil(() => GameData.Instance.monthlyTotal > 0 && s.Node<GameScene>("GameScene").isMonthlyReportActive, 90);
+            s.PlayUntil(() => s.Text("GameScene/TopUI/BG/Calendar/Day") == "[center]28[/center]", 80);
+            Assert.Equal("time_warning", s.Last("GameScene/TopUI/BG/Calendar/CalendarAni"));
+            Assert.True(s.Playing("Timer"));
+            s.PlayUntil(() => s.Node<GameScene>("GameScene").isMonthlyReportActive, 15);
             Assert.Equal("[center]31[/center]", s.Text("GameScene/TopUI/BG/Calendar/Day"));
             Assert.Equal("RESET", s.Last("GameScene/TopUI/BG/Calendar/CalendarAni"));
             s.Wait(3.5);
