@@ -69,11 +69,14 @@ namespace Godot
             node._parent = this;
             _children.Add(node);
             ValidateChildName(node);
-            if (_tree != null)
-            {
-                node.PropagateEnter(_tree);
-                node.PropagateReady();
-            }
+            if (_tree != null) node.Enter(_tree);
+        }
+
+        /// <summary>Enters the tree: _EnterTree parents first, then _Ready children first, then ready.</summary>
+        internal void Enter(SceneTree tree)
+        {
+            PropagateEnter(tree);
+            PropagateReady();
         }
 
         public void RemoveChild(Node node)
@@ -138,14 +141,9 @@ namespace Godot
             Node current = this;
             if (p.StartsWith("/"))
             {
-                if (_tree == null) return null;
-                current = null;
-                foreach (var part in p.Split('/', StringSplitOptions.RemoveEmptyEntries))
-                {
-                    current = current == null ? (part == "root" ? _tree.Root : null) : Child(current, part);
-                    if (current == null) return null;
-                }
-                return current;
+                if (_tree == null || !(p == "/root" || p.StartsWith("/root/"))) return null;
+                current = _tree.Root;
+                p = p.Substring("/root".Length);
             }
             foreach (var part in p.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
@@ -321,15 +319,6 @@ namespace Godot
         public void Advance(double seconds)
         {
             for (int i = 0, n = (int)Math.Round(seconds / FrameDelta); i < n && !QuitRequested; i++) Step();
-        }
-    }
-
-    public partial class Node
-    {
-        internal void Enter(SceneTree tree)
-        {
-            PropagateEnter(tree);
-            PropagateReady();
         }
     }
 }

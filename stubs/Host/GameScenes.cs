@@ -64,10 +64,7 @@ namespace Host
             On(root, buttons + "/ButtonContainer/Button2", "pressed", buttons, "OnEditPressed");
             On(root, buttons + "/ButtonContainer/Button3", "pressed", buttons, "OnRejectPressed");
 
-            Export(root, "StampAni", "stamps", Variant.From(new[] { Stamp("StampTruth"), Stamp("StampFix"), Stamp("StampFake") }));
-            Export(root, "StampAni", "_stamper", root.GetNode("StampAni/Stamper"));
-            Export(root, "StampAni", "_ani", root.GetNode("StampAni/AnimationPlayer"));
-            AtEnd(root, "StampAni/AnimationPlayer", "Stamp_Ani", "StampAni", "SpawnStamp");
+            Stamper(root, "StampAni", "stamps");
 
             Export(root, "TopUI", "_moneyChanger", root.GetNode("TopUI/BG/Money"));
             Export(root, "TopUI", "_reputationChanger", root.GetNode("TopUI/BG/Reputation/Reputation"));
@@ -91,8 +88,6 @@ namespace Host
             Export(root, "TrashTalkTimes", "paperText", root.GetNode("TrashTalkTimes/PaperText"));
             return root;
         }
-
-        private static PackedScene Stamp(string name) => Scene(() => N<Sprite2D>(name));
 
         private static Node Newspaper()
         {

@@ -144,9 +144,7 @@ namespace Host
                     Btn("Credits"), Btn("Leaderboard"), Btn("Back"),
                     Hidden(N<TextureRect>("CreditsWindow", Btn("Back"))),
                     Hidden(N<TextureRect>("LeaderboardWindow", N<RichTextLabel>("LeaderboardContent"), Btn("Back")))));
-            Export(root, "Logo", "_ani", root.GetNode("Logo/AnimationPlayer"));
-            Export(root, "Logo", "timer", root.GetNode("Logo/Timer"));
-            On(root, "Logo", "ready", "Logo", "startTimer");
+            Flicker(root, "Logo");
             Light(root, "Lamp");
             Export(root, "MainMenuOptions", "playTutorial", root.GetNode("MainMenuOptions/PlayTutorial"));
             Export(root, "MainMenuOptions", "leaderboardContent", root.GetNode("MainMenuOptions/LeaderboardWindow/LeaderboardContent"));
@@ -163,6 +161,25 @@ namespace Host
                 ("_energyFrom", 0.8f), ("_energyTo", 1.2f), ("_time", 1.5f) })
                 Export(root, path, field, value);
         }
+
+        /// <summary>A logo flicker with its AnimationPlayer and Timer children, started on ready.</summary>
+        private static void Flicker(Node root, string path)
+        {
+            Export(root, path, "_ani", root.GetNode(path + "/AnimationPlayer"));
+            Export(root, path, "timer", root.GetNode(path + "/Timer"));
+            On(root, path, "ready", path, "startTimer");
+        }
+
+        /// <summary>A stamper with its Stamper and AnimationPlayer children: stamps in the order publish, fix, reject.</summary>
+        private static void Stamper(Node root, string path, string stampsField)
+        {
+            Export(root, path, stampsField, Variant.From(new[] { Stamp("StampTruth"), Stamp("StampFix"), Stamp("StampFake") }));
+            Export(root, path, "_stamper", root.GetNode(path + "/Stamper"));
+            Export(root, path, "_ani", root.GetNode(path + "/AnimationPlayer"));
+            AtEnd(root, path + "/AnimationPlayer", "Stamp_Ani", path, "SpawnStamp");
+        }
+
+        private static PackedScene Stamp(string name) => Scene(() => N<Sprite2D>(name));
 
         private static Node OptionsScreen<T>(string name) where T : Control, new() =>
             N<T>(name, N<TextureRect>("TextureRect", Btn("Button", "Main menu")));

@@ -55,16 +55,11 @@ namespace Host
                 N<RalravikTopUi>("TopUi", N<TextureRect>("Icon1"), N<TextureRect>("Icon2")));
             Export(root, "RalravikTestiPaska", "newspaper", Scene(RalravikNewspaper));
             Export(root, "RalravikTestiPaska", "stamperScene", root.GetNode("StampAni"));
-            Export(root, "StampAni", "Stamps", Variant.From(new[] { Stamp("StampTruth"), Stamp("StampFix"), Stamp("StampFake") }));
-            Export(root, "StampAni", "_stamper", root.GetNode("StampAni/Stamper"));
-            Export(root, "StampAni", "_ani", root.GetNode("StampAni/AnimationPlayer"));
-            AtEnd(root, "StampAni/AnimationPlayer", "Stamp_Ani", "StampAni", "SpawnStamp");
+            Stamper(root, "StampAni", "Stamps");
             foreach (var (button, method) in new[] { ("SpawnButton", "SpawnNewspaper"), ("StampButton", "StampPaper"), ("DespawnButton", "DespawnNewspaper") })
                 On(root, button, "pressed", "RalravikTestiPaska", method);
             Light(root, "Light");
-            Export(root, "Logo", "_ani", root.GetNode("Logo/AnimationPlayer"));
-            Export(root, "Logo", "timer", root.GetNode("Logo/Timer"));
-            On(root, "Logo", "ready", "Logo", "startTimer");
+            Flicker(root, "Logo");
             Export(root, "TopUi", "icons", new GodotObject[] { root.GetNode("TopUi/Icon1"), root.GetNode("TopUi/Icon2") });
             return root;
         }
