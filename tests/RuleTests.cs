@@ -274,7 +274,7 @@ namespace Tests
         [Theory]
         [InlineData("money", "Anna", "The former CEO, Anna, has been spotted")]
         [InlineData("Reputation", "Anna", "The practices of the former CEO, Anna, stood")]
-        [InlineData("money", "", "has been spotted living on the street")]
+        [InlineData("money", "", "The former CEO has been spotted living on the street")]
         public void TrashTalkTimesNamesThePlayerOrDropsThePlaceholder(string reason, string name, string expected)
         {
             using var s = Desk();

@@ -33,9 +33,9 @@ namespace TheMisinformant
             }
             else
             {
-                // With no name, the placeholder is dropped together with its trailing ", " so the
-                // sentence still reads, e.g. "The former CEO, has" becomes "The former CEO has".
-                text = text.Replace("{playerName}, ", "");
+                // With no name, the placeholder is dropped together with the commas on both sides so
+                // the sentence still reads, e.g. "The former CEO, {playerName}, has" becomes "The former CEO has".
+                text = text.Replace(", {playerName}, ", " ");
             }
 
             paperText.Text = text;
