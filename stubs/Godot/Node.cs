@@ -162,8 +162,8 @@ namespace Godot
 
         public Tween CreateTween()
         {
-            var tween = new Tween { Bound = this };
-            SceneTree.Instance?.Tweens.Add(tween);
+            var tween = SceneTree.Instance?.CreateTween() ?? new Tween();
+            tween.Bound = this;
             return tween;
         }
 
@@ -305,10 +305,14 @@ namespace Godot
                 timer.EmitSignal("timeout");
             }
             var nodes = Root.Subtree().ToList();
-            foreach (var node in nodes.OfType<Timer>()) if (node.IsInsideTree()) Engine.Guard(() => node.EngineProcess(FrameDelta));
+            void EngineProcess<T>() where T : Node
+            {
+                foreach (var node in nodes.OfType<T>()) if (node.IsInsideTree()) Engine.Guard(() => node.EngineProcess(FrameDelta));
+            }
+            EngineProcess<Timer>();
             foreach (var tween in Tweens.ToArray()) Engine.Guard(() => { if (!tween.Advance(FrameDelta)) Tweens.Remove(tween); });
-            foreach (var node in nodes.OfType<AnimationPlayer>()) if (node.IsInsideTree()) Engine.Guard(() => node.EngineProcess(FrameDelta));
-            foreach (var node in nodes.OfType<AudioStreamPlayer>()) if (node.IsInsideTree()) Engine.Guard(() => node.EngineProcess(FrameDelta));
+            EngineProcess<AnimationPlayer>();
+            EngineProcess<AudioStreamPlayer>();
             foreach (var node in nodes) if (node.IsInsideTree()) Engine.Guard(() => node._Process(FrameDelta));
             FlushDeferred();
             foreach (var node in _deleteQueue.ToArray()) node.Free();

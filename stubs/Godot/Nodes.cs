@@ -385,24 +385,18 @@ namespace Godot
         public static string GetBusName(int busIdx) => Buses[busIdx].name;
         public static int GetBusIndex(StringName busName) => Buses.FindIndex(b => b.name == busName);
 
-        public static float GetBusVolumeDb(int busIdx)
+        private static bool InRange(int busIdx)
         {
-            if (busIdx < 0 || busIdx >= Buses.Count)
-            {
-                GD.PrintErr($"ERROR: Index p_bus = {busIdx} is out of bounds (buses.size() = {Buses.Count}).");
-                return 0f;
-            }
-            return Buses[busIdx].db;
+            if (busIdx >= 0 && busIdx < Buses.Count) return true;
+            GD.PrintErr($"ERROR: Index p_bus = {busIdx} is out of bounds (buses.size() = {Buses.Count}).");
+            return false;
         }
+
+        public static float GetBusVolumeDb(int busIdx) => InRange(busIdx) ? Buses[busIdx].db : 0f;
 
         public static void SetBusVolumeDb(int busIdx, float volumeDb)
         {
-            if (busIdx < 0 || busIdx >= Buses.Count)
-            {
-                GD.PrintErr($"ERROR: Index p_bus = {busIdx} is out of bounds (buses.size() = {Buses.Count}).");
-                return;
-            }
-            Buses[busIdx] = (Buses[busIdx].name, volumeDb);
+            if (InRange(busIdx)) Buses[busIdx] = (Buses[busIdx].name, volumeDb);
         }
     }
 

@@ -86,7 +86,8 @@ namespace Godot
         public Variant GetValue(string section, string key, Variant @default = default)
         {
             var keys = Section(section, false);
-            if (keys != null && keys.Any(k => k.key == key)) return keys.First(k => k.key == key).value;
+            int index = keys?.FindIndex(k => k.key == key) ?? -1;
+            if (index >= 0) return keys[index].value;
             if (@default.Obj == null) GD.PrintErr($"ERROR: Couldn't find the given section \"{section}\" and key \"{key}\", and no default was given.");
             return @default;
         }

@@ -26,7 +26,8 @@ namespace Host
             Tree.Step();
         }
 
-        private static string FindResDir()
+        /// <summary>The src/ folder of the checkout that holds the working directory or this program.</summary>
+        public static string FindResDir()
         {
             foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
@@ -41,51 +42,48 @@ namespace Host
 
         public T Node<T>(string path) where T : class => (T)(object)Node(path);
 
-        private void After() => Tree.FlushDeferred();
+        /// <summary>Runs a player's action on the game thread, then the deferred calls it left.</summary>
+        private void Act(Action action)
+        {
+            Tree.UseContext();
+            action();
+            Tree.FlushDeferred();
+        }
 
         /// <summary>Presses a button; refused (false) while it is disabled.</summary>
         public bool Press(string path)
         {
             var button = Node<BaseButton>(path);
             if (button.Disabled) return false;
-            Tree.UseContext();
-            if (button.ToggleMode) button.ButtonPressed = !button.ButtonPressed;
-            button.EmitSignal("pressed");
-            After();
+            Act(() =>
+            {
+                if (button.ToggleMode) button.ButtonPressed = !button.ButtonPressed;
+                button.EmitSignal("pressed");
+            });
             return true;
         }
 
         public bool Toggle(string path) => Press(path);
 
-        public void Slide(string path, double value)
-        {
-            Tree.UseContext();
-            Node<Godot.Range>(path).Value = value;
-            After();
-        }
+        public void Slide(string path, double value) => Act(() => Node<Godot.Range>(path).Value = value);
 
-        public void Type(string path, string text)
+        public void Type(string path, string text) => Act(() =>
         {
-            Tree.UseContext();
             var edit = Node<LineEdit>(path);
             edit.Text = text;
             edit.EmitSignal("text_changed", edit.Text);
-            After();
-        }
+        });
 
         public void Enter(string path)
         {
-            Tree.UseContext();
             var edit = Node<LineEdit>(path);
-            edit.EmitSignal("text_submitted", edit.Text);
-            After();
+            Act(() => edit.EmitSignal("text_submitted", edit.Text));
         }
 
         public Variant Call(string path, string method, string arg = null)
         {
-            Tree.UseContext();
-            var result = arg == null ? Node(path).Call(method) : Node(path).Call(method, arg);
-            After();
+            Variant result = default;
+            Act(() => result = arg == null ? Node(path).Call(method) : Node(path).Call(method, arg));
             return result;
         }
 
@@ -107,7 +105,8 @@ namespace Host
             return line.ToString();
         }
 
-        private static string Text(Node node) => node switch
+        /// <summary>The text a label, button or line edit shows; null for other nodes.</summary>
+        public static string Text(Node node) => node switch
         {
             Label l => l.Text,
             RichTextLabel r => r.Text,

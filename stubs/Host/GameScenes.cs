@@ -60,9 +60,8 @@ namespace Host
             const string buttons = "GameSceneButtonsCanvas/GameSceneButtons";
             Export(root, buttons, "ButtonContainer", root.GetNode(buttons + "/ButtonContainer"));
             Export(root, buttons, "EditOptionsContainer", root.GetNode(buttons + "/EditOptionsContainer"));
-            On(root, buttons + "/ButtonContainer/Button", "pressed", buttons, "OnAcceptPressed");
-            On(root, buttons + "/ButtonContainer/Button2", "pressed", buttons, "OnEditPressed");
-            On(root, buttons + "/ButtonContainer/Button3", "pressed", buttons, "OnRejectPressed");
+            Pressed(root, buttons, ("ButtonContainer/Button", "OnAcceptPressed"), ("ButtonContainer/Button2", "OnEditPressed"),
+                ("ButtonContainer/Button3", "OnRejectPressed"));
 
             Stamper(root, "StampAni", "stamps");
 
@@ -72,18 +71,16 @@ namespace Host
             On(root, "TopUI/OptionsButton", "pressed", "TopUI", "optionsButtonPressed");
 
             const string options = "CanvasLayer/GameOptions";
-            foreach (var (button, method) in new[] { ("Back", "OnBackPressed"), ("MainMenu", "OnMainMenuPressed"),
-                ("WarningBox/Yes", "OnWarningYesPressed"), ("WarningBox/Cancel", "OnWarningCancelPressed") })
-                On(root, options + "/" + button, "pressed", options, method);
+            Pressed(root, options, ("Back", "OnBackPressed"), ("MainMenu", "OnMainMenuPressed"),
+                ("WarningBox/Yes", "OnWarningYesPressed"), ("WarningBox/Cancel", "OnWarningCancelPressed"));
 
             const string end = "EndingScreenManager/Control";
             Export(root, "EndingScreenManager", "victoryScreen", root.GetNode("EndingScreenManager/VictoryScreen"));
             Export(root, "EndingScreenManager", "lossScreen", root.GetNode("EndingScreenManager/LossScreen"));
             Export(root, end, "victoryScreen", root.GetNode("EndingScreenManager/VictoryScreen"));
-            foreach (var (button, method) in new[] { ("ButtonContainer/ContinueButton", "OnContinuePressed"),
+            Pressed(root, end, ("ButtonContainer/ContinueButton", "OnContinuePressed"),
                 ("ButtonContainer/MainMenuButton", "OnMainMenuPressed"), ("WarningBox2/Yes", "OnWarningYesPressed"),
-                ("WarningBox2/Cancel", "OnWarningCancelPressed") })
-                On(root, end + "/" + button, "pressed", end, method);
+                ("WarningBox2/Cancel", "OnWarningCancelPressed"));
 
             Export(root, "TrashTalkTimes", "paperText", root.GetNode("TrashTalkTimes/PaperText"));
             return root;

@@ -72,6 +72,12 @@ namespace Host
         private static void On(Node root, string from, string signal, string to, string method) =>
             Get(root, from).Connect(signal, new Callable(Get(root, to), method));
 
+        /// <summary>Connects the pressed signal of each button below OWNER to OWNER's method.</summary>
+        private static void Pressed(Node root, string owner, params (string button, string method)[] buttons)
+        {
+            foreach (var (button, method) in buttons) On(root, owner + "/" + button, "pressed", owner, method);
+        }
+
         /// <summary>An animation track's method call at the end of NAME.</summary>
         private static void AtEnd(Node root, string player, string animation, string to, string method)
         {
@@ -148,10 +154,9 @@ namespace Host
             Light(root, "Lamp");
             Export(root, "MainMenuOptions", "playTutorial", root.GetNode("MainMenuOptions/PlayTutorial"));
             Export(root, "MainMenuOptions", "leaderboardContent", root.GetNode("MainMenuOptions/LeaderboardWindow/LeaderboardContent"));
-            foreach (var (button, method) in new[] { ("PlayTutorial", "OnCheckPressed"), ("Credits", "OnCreditsPressed"),
+            Pressed(root, "MainMenuOptions", ("PlayTutorial", "OnCheckPressed"), ("Credits", "OnCreditsPressed"),
                 ("CreditsWindow/Back", "OnCreditsBackPressed"), ("Leaderboard", "OnLeaderboardPressed"),
-                ("LeaderboardWindow/Back", "OnLeaderboardBackPressed"), ("Back", "OnBackPressed") })
-                On(root, "MainMenuOptions/" + button, "pressed", "MainMenuOptions", method);
+                ("LeaderboardWindow/Back", "OnLeaderboardBackPressed"), ("Back", "OnBackPressed"));
             return root;
         }
 

@@ -28,10 +28,9 @@ namespace Host
                 new WebsiteButton { Name = "WebsiteButton", Text = "Website" });
             foreach (var field in new[] { "ArticleSprite", "ButtonContainer", "EditOptionsContainer" })
                 Export(root, "ButtonScript", field, root.GetNode("ButtonScript/" + field));
-            foreach (var (button, method) in new[] { ("ButtonContainer/Accept", "OnAcceptPressed"), ("ButtonContainer/Reject", "OnRejectPressed"),
+            Pressed(root, "ButtonScript", ("ButtonContainer/Accept", "OnAcceptPressed"), ("ButtonContainer/Reject", "OnRejectPressed"),
                 ("ButtonContainer/Edit", "OnEditPressed"), ("EditOptionsContainer/Option1", "OnEditOptionPressed"),
-                ("EditOptionsContainer/Option2", "OnEditOptionPressed"), ("EditOptionsContainer/Option3", "OnEditOptionPressed") })
-                On(root, "ButtonScript/" + button, "pressed", "ButtonScript", method);
+                ("EditOptionsContainer/Option2", "OnEditOptionPressed"), ("EditOptionsContainer/Option3", "OnEditOptionPressed"));
             On(root, "WebsiteButton", "pressed", "WebsiteButton", "OnButtonPressed");
             return root;
         }
