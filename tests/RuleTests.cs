@@ -107,14 +107,6 @@ namespace Tests
             Assert.Equal("[b]No major news.[/b]", data.flavourH);
         }
 
-        private static void Articles(Session s, params (int id, int difficulty)[] articles)
-        {
-            var items = new List<string>();
-            foreach (var (id, difficulty) in articles)
-                items.Add($"{{\"id\":{id},\"title\":\"T{id}\",\"content\":\"C\",\"difficulty\":{difficulty},\"type\":\"Fact\",\"clickbait\":0,\"accept\":\"a\",\"edit\":\"e\"}}");
-            File.WriteAllText(Path.Combine(s.Res, "Jalmera", "articles.json"), "[" + string.Join(",", items) + "]");
-        }
-
         [Theory]
         [InlineData(1, 1, new[] { 1, 2 })]
         [InlineData(10, 1, new[] { 2, 3 })]
@@ -122,7 +114,7 @@ namespace Tests
         public void TheDifficultyWindowRisesWithTheMonthAndYear(int month, int year, int[] difficulties)
         {
             using var s = Desk();
-            Articles(s, (1, 1), (2, 2), (3, 3), (4, 4));
+            s.WriteArticles((1, "Fact", 1), (2, "Fact", 2), (3, "Fact", 3), (4, "Fact", 4));
             var reader = s.Node<NewspaperReader>("NewspaperScene/NewspaperReader");
             (GameData.Instance.monthNow, GameData.Instance.yearNow) = (month, year);
             for (int i = 0; i < 20; i++)
@@ -137,7 +129,7 @@ namespace Tests
         public void EmptyPoolsFallBackToOthersAndReloadWhenAllAreUsed()
         {
             using var s = Desk();
-            Articles(s, (7, 3));
+            s.WriteArticles((7, "Fact", 3));
             var reader = s.Node<NewspaperReader>("NewspaperScene/NewspaperReader");
             reader.LoadArticles();
             reader.ShowNextArticle();
@@ -155,8 +147,7 @@ namespace Tests
         public void AMissingBrokenOrEmptyArticleFileIsReportedOnThePaper(string content, string text)
         {
             using var s = Desk();
-            var file = Path.Combine(s.Res, "Jalmera", "articles.json");
-            if (content == null) File.Delete(file); else File.WriteAllText(file, content);
+            if (content == null) File.Delete(s.ArticlesFile); else File.WriteAllText(s.ArticlesFile, content);
             var reader = s.Node<NewspaperReader>("NewspaperScene/NewspaperReader");
             reader.LoadArticles();
             Assert.StartsWith(text, reader.Text);

@@ -16,7 +16,7 @@ namespace Tests
         public const string Buttons = "GameScene/GameSceneButtonsCanvas/GameSceneButtons";
         public const string Writer = "Transition/LeaderboardWriter";
 
-        private static readonly string Src = FindSrc();
+        private static readonly string Src = GameHost.FindResDir();
         private readonly TextWriter _out = Console.Out, _err = Console.Error;
         private readonly StringWriter _log = new();
         public readonly string Res = Temp(), User = Temp();
@@ -43,13 +43,19 @@ namespace Tests
         public void Boot(string scene) => Host = new GameHost(scene, Res, User);
 
         public string LeaderboardFile => Path.Combine(Res, "Jalmera", "leaderboard.json");
+        public string ArticlesFile => Path.Combine(Res, "Jalmera", "articles.json");
+
+        /// <summary>Replaces the article file with articles titled T and their id.</summary>
+        public void WriteArticles(params (int id, string type, int difficulty)[] articles) =>
+            File.WriteAllText(ArticlesFile, "[" + string.Join(",", articles.Select(a =>
+                $"{{\"id\":{a.id},\"title\":\"T{a.id}\",\"content\":\"C\",\"difficulty\":{a.difficulty},\"type\":\"{a.type}\",\"clickbait\":0,\"accept\":\"a\",\"edit\":\"e\"}}")) + "]");
         public string SettingsText => File.ReadAllText(Path.Combine(User, "settings.cfg"));
         public string Output => _log.ToString();
         public SceneTree Tree => Host.Tree;
         public Node Scene => Host.Tree.CurrentScene;
         public T Node<T>(string path) where T : class => Host.Node<T>(path);
         public bool Has(string path) => Host.Tree.Root.GetNodeOrNull(path) != null;
-        public string Text(string path) => Host.Node(path) switch { RichTextLabel r => r.Text, Label l => l.Text, Button b => b.Text, var n => n.ToString() };
+        public string Text(string path) => GameHost.Text(Host.Node(path));
         public bool Press(string path) => Host.Press(path);
         public void Wait(double seconds) => Host.Wait(seconds);
         public string Last(string player) => Node<AnimationPlayer>(player).AssignedAnimation;
@@ -93,12 +99,5 @@ namespace Tests
         }
 
         private static string Temp() => Directory.CreateTempSubdirectory("desk").FullName;
-
-        private static string FindSrc()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                if (File.Exists(Path.Combine(dir.FullName, "src", "Game.csproj"))) return Path.Combine(dir.FullName, "src");
-            throw new DirectoryNotFoundException("src/Game.csproj");
-        }
     }
 }

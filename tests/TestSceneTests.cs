@@ -1,4 +1,3 @@
-using System.IO;
 using Godot;
 using TheMisinformantV;
 using Welnolio;
@@ -99,10 +98,7 @@ namespace Tests
         public void CounterLeavesOutOtherTypesAndDifficulties()
         {
             using var s = new Session("MainMenu");
-            string Article(int id, string type, int difficulty) =>
-                $"{{\"id\":{id},\"title\":\"t\",\"content\":\"c\",\"difficulty\":{difficulty},\"type\":\"{type}\",\"clickbait\":0}}";
-            File.WriteAllText(Path.Combine(s.Res, "Jalmera", "articles.json"),
-                $"[{Article(1, "Fact", 1)},{Article(2, "Opinion", 1)},{Article(3, "Edit", 4)},{Article(4, "Edit", 2)}]");
+            s.WriteArticles((1, "Fact", 1), (2, "Opinion", 1), (3, "Edit", 4), (4, "Edit", 2));
             s.Boot("CounterScript");
             Assert.Contains("Fact Articles:\n  Difficulty 1: 1\n  Difficulty 2: 0\n  Difficulty 3: 0\nEdit Articles:\n  Difficulty 1: 0\n  Difficulty 2: 1\n  Difficulty 3: 0\n", s.Output.Replace("\r", ""));
         }
