@@ -37,9 +37,12 @@ public partial class AudioController : Node2D
             {
                 GetNode<AnimationPlayer>("AnimationPlayerWinMusic").Play("WinMusic_in");
             }
-            // Remembered so a later "Stop" knows which fade-out to play; unknown names are stored
-            // too and then match no branch.
-            songName = input;
+            // Remembered so a later "Stop" knows which fade-out to play; an unknown name has no
+            // fade-out, so it is not stored and the song that is playing can still be stopped.
+            if (input == "MenuMusic" || input == "GameMusic" || input == "WinMusic")
+            {
+                songName = input;
+            }
         }
 
         // " " marks that nothing has played yet, so "Stop" before any song does nothing.

@@ -27,6 +27,9 @@ namespace Tests
             s.Wait(3);
             Assert.Equal("MenuMusic_in", s.Last("AudioController/AnimationPlayerMenuMusic"));
             Assert.NotEqual(energy, lamp.Energy);
+            // Scale and energy pulse together: at the widest the light is brightest.
+            for (int i = 0; i < 300 && lamp.Scale.X < 1.099f; i++) s.Wait(0.02);
+            Assert.Equal(1.2f, lamp.Energy, 1);
             s.Wait(10);
             Assert.Equal("Flicker", s.Last("MainMenu/Logo/AnimationPlayer"));
         }
@@ -131,7 +134,7 @@ namespace Tests
             Assert.Equal("WinMusic_in", s.Last("AudioController/AnimationPlayerWinMusic"));
             audio.PlayMusic("TestMusic");
             audio.PlayMusic("Stop");
-            Assert.Equal("WinMusic_in", s.Last("AudioController/AnimationPlayerWinMusic"));
+            Assert.Equal("WinMusic_out", s.Last("AudioController/AnimationPlayerWinMusic"));
         }
 
         [Fact]

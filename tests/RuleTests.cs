@@ -68,6 +68,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSmallReputationLossStopsAtZero()
+        {
+            using var s = Desk();
+            GameData.Instance.currentReputation = 3;
+            s.Node<ReputationChanger>(Top + "BG/Reputation/Reputation").DecreaseReputationLittle();
+            Assert.Equal((0, -3), (GameData.Instance.currentReputation, GameData.Instance.reputationChange));
+            Assert.Equal("[center]0%[/center]", s.Text(Top + "BG/Reputation/Reputation"));
+        }
+
+        [Fact]
         public void ExpensesTurnGreenAboveTheMoneyAndRedAgainOnlyWhenTheyFlip()
         {
             using var s = Desk();
@@ -234,6 +244,11 @@ namespace Tests
             s.Wait(0.8);
             Assert.Equal("Newspaper_Up_ani", paper.CurrentAnimation);
             Assert.True(scene.newspaperIsUp);
+            // The wait while it was lowering left no second watcher: the next rise still ends in the fall.
+            s.Wait(0.3);
+            scene.NewspaperDown();
+            s.Wait(0.8);
+            Assert.Equal("Newspaper_Down_ani", paper.CurrentAnimation);
         }
 
         [Theory]

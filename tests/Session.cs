@@ -42,7 +42,7 @@ namespace Tests
 
         public void Boot(string scene) => Host = new GameHost(scene, Res, User);
 
-        public string LeaderboardFile => Path.Combine(Res, "Jalmera", "leaderboard.json");
+        public string LeaderboardFile => Path.Combine(User, "leaderboard.json");
         public string ArticlesFile => Path.Combine(Res, "Jalmera", "articles.json");
 
         /// <summary>Replaces the article file with articles titled T and their id.</summary>

@@ -77,7 +77,7 @@ namespace Tests
 
             s.Host.Toggle("Zaldatia/CheckBox");
             AudioController.Instance.PlayMusic("Stop");
-            Assert.Equal("MenuMusic_in", s.Last("AudioController/AnimationPlayerMenuMusic"));
+            Assert.Equal("MenuMusic_out", s.Last("AudioController/AnimationPlayerMenuMusic"));
             foreach (var (slider, bus) in new[] { ("MasterSlider", "Master"), ("MusicSlider", "music"), ("FxSlider", "sfx1") })
             {
                 s.Host.Slide("Zaldatia/" + slider, 0.5);
@@ -127,6 +127,8 @@ namespace Tests
             s.Wait(1.1);
             Assert.False(s.Has("Ralravik/RalravikNewspaperScene"));
             Assert.NotEqual(energy, light.Energy);
+            for (int i = 0; i < 300 && light.Scale.X < 1.099f; i++) s.Wait(0.02);
+            Assert.Equal(1.2f, light.Energy, 1);
             s.Wait(10);
             Assert.Equal("Flicker", s.Last("Ralravik/Logo/AnimationPlayer"));
         }

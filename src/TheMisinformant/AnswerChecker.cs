@@ -247,9 +247,8 @@ public partial class AnswerChecker : Node
         {
             //if a real fact
             moneyToChange -= _editMoneyPenalty;
-            // Added rather than subtracted despite the name; with the default 0 an edited fact
-            // costs money but no reputation.
-            reputationToChange += _fEditReputationPenalty;
+            // With the default 0 an edited fact costs money but no reputation.
+            reputationToChange -= _fEditReputationPenalty;
 
         }
         else if (answeredArticle.Type == "Edit")

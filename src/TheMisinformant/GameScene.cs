@@ -85,8 +85,8 @@ namespace TheMisinformant
         private HBoxContainer reportButtons;
 
         /// <summary>
-        /// Shared by the newspaper and monthly report watchers. Each connect creates a new Callable
-        /// here, so the Disconnect calls only match the most recently stored one.
+        /// Shared by the newspaper and monthly report watchers. The newspaper watcher is always the
+        /// same method Callable, so IsConnected finds it and a second call never connects it twice.
         /// </summary>
         private Callable _onAnimationFinishedCallable;
 
@@ -307,13 +307,17 @@ namespace TheMisinformant
 
 
             // Fire-and-forget: the returned Task is not awaited, so the buttons re-enable even if
-            // the newspaper is lowered first.
+            // the newspaper is lowered first, unless a report or ending is pending by then.
             AwaitButtonEnable();
         }
 
         private async Task AwaitButtonEnable()
         {
             await ToSignal(GetTree().CreateTimer(1.5), "timeout");
+
+            // A report or ending that came up meanwhile keeps them disabled.
+            if (isMonthlyReportActive || isEndingLossActive || isEndingVictoryActive)
+                return;
 
             //Buttons deactivate only for the newspaper-up-animation duration.
             Button.Disabled = false;
@@ -374,7 +378,7 @@ namespace TheMisinformant
                     GD.Print($"NewspaperIsDown boolean after down_ani: {newspaperIsDown}");
 
                     // Connect the animation_finished signal to know when the animation finishes
-                    _onAnimationFinishedCallable = Callable.From<StringName>((animName) => OnAnimationFinished(animName));
+                    _onAnimationFinishedCallable = new Callable(this, nameof(OnAnimationFinished));
                     if (animPlayer is not null)
                     {
                         // Check if the signal is already connected, and avoid reconnecting
@@ -402,7 +406,7 @@ namespace TheMisinformant
                     GD.Print($"Now playing: {animPlayer.CurrentAnimation} {animPlayer.IsPlaying()}");
 
                     // Connect the animation_finished signal to know when 'Up'(newspaperIsUp) animation finishes
-                    _onAnimationFinishedCallable = Callable.From<StringName>((animName) => OnAnimationFinished(animName));
+                    _onAnimationFinishedCallable = new Callable(this, nameof(OnAnimationFinished));
 
                     if (animPlayer is not null)
                     {
@@ -427,7 +431,7 @@ namespace TheMisinformant
                     GD.Print($"Now playing: {animPlayer.CurrentAnimation} {animPlayer.IsPlaying()}");
 
                     // Connect the animation_finished signal to know when the 'Down' animation finishes
-                    _onAnimationFinishedCallable = Callable.From<StringName>((animName) => OnAnimationFinished(animName));
+                    _onAnimationFinishedCallable = new Callable(this, nameof(OnAnimationFinished));
 
                     if (animPlayer is not null)
                     {
@@ -476,7 +480,7 @@ namespace TheMisinformant
                 GD.PrintErr($"[ERROR CHECK] Now playing: {animName} {animPlayer.IsPlaying()}");
 
                 // Reconnect to track when the 'Down' animation is finished
-                _onAnimationFinishedCallable = Callable.From<StringName>((e) => OnAnimationFinished(e));
+                _onAnimationFinishedCallable = new Callable(this, nameof(OnAnimationFinished));
 
                 if (animPlayer is not null)
                 {

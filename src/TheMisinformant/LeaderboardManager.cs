@@ -54,10 +54,10 @@ public partial class LeaderboardManager : Node2D
 
 	public void LoadLeaderboard()
 	{
-        // Determine the file path based on the operating system
-    string filePath = OS.GetName() == "Android"
-        ? "user://leaderboard.json" // Path for Android writable directory
-        : "res://Jalmera/leaderboard.json"; // Path for editor or desktop
+        // Determine the file path: res:// is read-only outside the editor, so exported builds use user://
+    string filePath = OS.GetName() == "Android" || !OS.HasFeature("editor")
+        ? "user://leaderboard.json" // Path for Android and exported builds, writable
+        : "res://Jalmera/leaderboard.json"; // Path for the editor
 
 		try
 		{
@@ -188,10 +188,10 @@ public partial class LeaderboardManager : Node2D
 
 	private void SaveLeaderboard()
 	{
-        // Determine the file path based on the operating system
-        string filePath = OS.GetName() == "Android"
-            ? "user://leaderboard.json" // Path for Android writable directory
-            : "res://Jalmera/leaderboard.json"; // Path for editor or desktop
+        // Determine the file path: res:// is read-only outside the editor, so exported builds use user://
+        string filePath = OS.GetName() == "Android" || !OS.HasFeature("editor")
+            ? "user://leaderboard.json" // Path for Android and exported builds, writable
+            : "res://Jalmera/leaderboard.json"; // Path for the editor
 
 		try
 		{

@@ -13,9 +13,9 @@ public partial class LeaderboardReader : RichTextLabel
     private List<LeaderboardContent> _topTen = new List<LeaderboardContent>();
     public void LoadLeaderboard()
     {
-        // The file LeaderboardManager writes: on Android in the writable user folder, on other
-        // platforms in the project resources.
-        string path = (OS.GetName() == "Android")  ? "user://leaderboard.json" : "res://Jalmera/leaderboard.json";
+        // The file LeaderboardManager writes: on Android and in exported builds in the writable user
+        // folder, in the editor in the project resources.
+        string path = (OS.GetName() == "Android" || !OS.HasFeature("editor"))  ? "user://leaderboard.json" : "res://Jalmera/leaderboard.json";
         try
         {
             // read the JSON file with content

@@ -37,8 +37,8 @@ public partial class LightBounce : PointLight2D
 		// Loop forever
 		tween.SetLoops();
 		
-		// Start moving tween
-		Tween parallelTween = tween.Parallel();
+		// Start moving tween: scale and energy move together in each step
+		Tween parallelTween = tween.SetParallel();
 		// SetLoops with no count repeats forever; Sine with InOut eases both ends of each step so
 		// the pulse has no sharp turns.
 		parallelTween
@@ -51,7 +51,7 @@ public partial class LightBounce : PointLight2D
 			.SetEase(Tween.EaseType.InOut);
 		
 		// Continue with next thingies
-		Tween parallelTween2 = tween.Parallel();
+		Tween parallelTween2 = tween.Chain();
 		parallelTween2
 			.TweenProperty(this, "scale", new Vector2(_scaleXTo, _scaleYTo), _time)
 			.SetTrans(Tween.TransitionType.Sine)

@@ -215,11 +215,12 @@ public partial class NewspaperReader : RichTextLabel
         GD.Print("Hard articles left: " + _hardArticles.Count);
         GD.Print("Extreme articles left: " + _extremeArticles.Count);
 
-        // Reload and show recurse into this method, which then continues to pick a second article
-        // below. Those pools were refilled, so the second pick replaces the first on screen.
+        // Reload and show recurse into this method, which picks and shows the article, so this
+        // call ends there instead of picking a second one over it.
         if (_easyArticles.Count == 0 && _mediumArticles.Count == 0 && _hardArticles.Count == 0 && _extremeArticles.Count == 0)
         {
             ReloadArticlesIfTheyRunOut();
+            return;
         }
 
         //Random Time

@@ -149,18 +149,19 @@ namespace TheMisinformant
         }
 
         /// <summary>
-        /// Fixed 5-point loss with no floor, so reputation below 5 goes negative and
-        /// reputationChange always records -5.
+        /// 5-point loss that floors at 0, so below 5 only the remaining reputation is subtracted,
+        /// e.g. 3 records -3.
         /// </summary>
         public void DecreaseReputationLittle()
         {
-            gameData.currentReputation -= 5;
+            int decrease = Mathf.Min(5, gameData.currentReputation);
+            gameData.currentReputation -= decrease;
             GD.Print("Decreasing reputation");
             UpdateReputationText();
             GD.Print($"Current reputation: {gameData.currentReputation} %");
 
             aniRep.Play("Rep_Decrease");
-            gameData.reputationChange -= 5;
+            gameData.reputationChange -= decrease;
 
         }
         /// <summary>

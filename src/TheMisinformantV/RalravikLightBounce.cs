@@ -30,7 +30,8 @@ namespace TheMisinformantV;
         // SetLoops(0) makes the Godot tween repeat forever, so the pulse keeps going until the
         // node leaves the tree.
         Tween tween = CreateTween().SetLoops(0);
-        Tween parallel1 = tween.Parallel();
+        // Scale and energy move together in each step; Chain starts the second step after the first.
+        Tween parallel1 = tween.SetParallel();
         // Scale is set as one Vector2 built from the separate X and Y exports, so the two axes can
         // stretch by different amounts.
         parallel1.TweenProperty(this, "scale", new Vector2(_scaleXFrom,_scaleYFrom), _time)
@@ -39,7 +40,7 @@ namespace TheMisinformantV;
         parallel1.TweenProperty(this, "energy", (Variant)(_energyFrom), _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);
-        Tween parallel2 = tween.Parallel();
+        Tween parallel2 = tween.Chain();
         parallel2.TweenProperty(this, "scale", new Vector2(_scaleXTo,_scaleYTo), _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);

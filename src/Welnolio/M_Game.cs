@@ -79,6 +79,7 @@ namespace Welnolio
             timeStopped = false;
             continueButton.Visible = false;
             gameTimer.Start();
+            UpdateTimeLabel();
         }
 
         private void UpdateTimeLabel()

@@ -214,6 +214,7 @@ namespace Godot
         public static double Round(double s) => Math.Round(s);
         public static int RoundToInt(float s) => (int)MathF.Round(s);
         public static int RoundToInt(double s) => (int)Math.Round(s);
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 
     public static class Input
@@ -223,6 +224,8 @@ namespace Godot
 
     public static class OS
     {
+        // The host runs the game as an exported build does, not as the editor.
+        public static bool HasFeature(string tagName) => tagName is "linux" or "linuxbsd" or "pc" or "template";
         public static string GetName() => "Linux";
         public static Error ShellOpen(string uri)
         {

@@ -293,7 +293,8 @@ namespace Godot
         }
     }
 
-    /// <summary>Steps in sequence; Parallel() joins the next step to the previous one; starts on the next frame.</summary>
+    /// <summary>Steps in sequence; Parallel() joins the next step to the previous one, SetParallel() every next one until
+    /// Chain(); starts on the next frame.</summary>
     public partial class Tween : GodotObject
     {
         public enum TransitionType { Linear, Sine, Quint, Quart, Quad, Expo, Elastic, Cubic, Circ, Bounce, Back, Spring }
@@ -301,7 +302,7 @@ namespace Godot
 
         internal Node Bound;
         private readonly List<List<PropertyTweener>> _steps = new();
-        private bool _valid = true, _started, _parallel;
+        private bool _valid = true, _started, _parallel, _defaultParallel;
         private int _loops = 1, _loopsDone, _current;
         private double _elapsed;
 
@@ -309,6 +310,8 @@ namespace Godot
         public void Kill() => _valid = false;
         public Tween SetLoops(int loops = 0) { _loops = loops; return this; }
         public Tween Parallel() { _parallel = true; return this; }
+        public Tween SetParallel(bool parallel = true) { _parallel = _defaultParallel = parallel; return this; }
+        public Tween Chain() { _parallel = false; return this; }
 
         public PropertyTweener TweenProperty(GodotObject @object, NodePath property, Variant finalVal, double duration)
         {
@@ -320,7 +323,7 @@ namespace Godot
             var tweener = new PropertyTweener { Target = @object, Property = property, Final = finalVal, Duration = duration };
             if (_parallel && _steps.Count > 0) _steps[^1].Add(tweener);
             else _steps.Add(new List<PropertyTweener> { tweener });
-            _parallel = false;
+            _parallel = _defaultParallel;
             return tweener;
         }
 

@@ -49,6 +49,8 @@ namespace Godot
             try
             {
                 if (flags == ModeFlags.Read && !File.Exists(file)) return null;
+                // Outside the editor res:// is the exported, read-only package.
+                if (flags != ModeFlags.Read && path.StartsWith("res://") && !OS.HasFeature("editor")) return null;
                 if (flags == ModeFlags.Write || flags == ModeFlags.WriteRead) File.WriteAllText(file, "");
                 return new FileAccess(file);
             }
