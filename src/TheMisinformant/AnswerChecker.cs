@@ -106,8 +106,7 @@ public partial class AnswerChecker : Node
             {
                 // Flavour is recorded before scoring, so it is kept even if scoring later fails.
                 gameData.flavourSentences.Add(answeredArticle.Accept);
-                string sentenceFromGd = answeredArticle.Accept;
-                GD.Print($"Added Id:{answeredArticle.Id}, accept, '{sentenceFromGd}' to flavour sentences.");
+                GD.Print($"Added Id:{answeredArticle.Id}, accept, '{answeredArticle.Accept}' to flavour sentences.");
             }
             else
             {
@@ -212,8 +211,7 @@ public partial class AnswerChecker : Node
             if (!string.IsNullOrEmpty(answeredArticle.Edit))
             {
                 gameData.flavourSentences.Add(answeredArticle.Edit);
-                string sentenceFromGd = answeredArticle.Edit;
-                GD.Print($"Added Id:{answeredArticle.Id}, edit, '{sentenceFromGd}' to flavour sentences.");
+                GD.Print($"Added Id:{answeredArticle.Id}, edit, '{answeredArticle.Edit}' to flavour sentences.");
             }
             else
             {

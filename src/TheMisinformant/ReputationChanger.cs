@@ -127,8 +127,7 @@ namespace TheMisinformant
         {
             if (gameData.currentReputation <= 15)
             {
-                int tempReputation = gameData.currentReputation;
-                gameData.reputationChange -= tempReputation;
+                gameData.reputationChange -= gameData.currentReputation;
                 gameData.currentReputation = 0;
                 GD.Print("Decreasing reputation to 0 since reputation was 15 or lower");
                 UpdateReputationText();

@@ -37,14 +37,14 @@ namespace TheMisinformantV;
         parallel1.TweenProperty(this, "scale", new Vector2(_scaleXFrom,_scaleYFrom), _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);
-        parallel1.TweenProperty(this, "energy", (Variant)(_energyFrom), _time)
+        parallel1.TweenProperty(this, "energy", _energyFrom, _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);
         Tween parallel2 = tween.Chain();
         parallel2.TweenProperty(this, "scale", new Vector2(_scaleXTo,_scaleYTo), _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);
-        parallel2.TweenProperty(this, "energy", (Variant)(_energyTo), _time)
+        parallel2.TweenProperty(this, "energy", _energyTo, _time)
         .SetTrans(Tween.TransitionType.Sine)
         .SetEase(Tween.EaseType.InOut);
     }
