@@ -1,5 +1,4 @@
 using Godot;
-using GodotPlugins.Game;
 
 public partial class AudioController : Node2D
 {

@@ -7,7 +7,6 @@
  */
 using Godot;
 using System;
-using static Godot.OpenXRInterface;
 using TheMisinformant;
 
 namespace TheMisinformant;

@@ -402,6 +402,4 @@ namespace Godot
             if (InRange(busIdx)) Buses[busIdx] = (Buses[busIdx].name, volumeDb);
         }
     }
-
-    public partial class OpenXRInterface : GodotObject { }
 }

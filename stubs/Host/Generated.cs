@@ -1,12 +1,7 @@
 // Stand-in for what Godot's source generators write for the game: GameScene's [Signal] events
-// and SignalName, and the GodotPlugins.Game namespace.
+// and SignalName.
 using System;
 using Godot;
-
-namespace GodotPlugins.Game
-{
-    internal static class Main { }
-}
 
 namespace TheMisinformant
 {
