@@ -21,7 +21,7 @@ public partial class EndSceneButtons : Control
     
     private TextureRect officeScreen;
 
-    private AnimationPlayer buttonContainer;
+    private AnimationPlayer buttonContainerAni;
     private TextureRect warning;
 
     public override void _Ready()
@@ -30,7 +30,7 @@ public partial class EndSceneButtons : Control
         sceneManager = (SceneManager)GetNode("/root/SceneManager");
         sceneReferences = (SceneReferences)GetNode("/root/SceneReferences");
         continueButton = GetNode<Button>("ButtonContainer/ContinueButton");
-        buttonContainer = GetNode<AnimationPlayer>("AnimationPlayerEndButtons");
+        buttonContainerAni = GetNode<AnimationPlayer>("AnimationPlayerEndButtons");
         gameReset = (GameReset)GetNode("/root/GameReset");
         gameScene = (GameScene)GetNode("/root/GameScene");
         companyLetter = gameScene.GetNode<Control>("CompanyLetter");
@@ -137,7 +137,7 @@ public partial class EndSceneButtons : Control
         // The letter is hidden and the buttons fade out first, so nothing on the ending screen can
         // be pressed again during the wait.
         companyLetter.Visible = false;
-        buttonContainer.Play("fade_out");        
+        buttonContainerAni.Play("fade_out");        
         transition.ChangeBg(victoryScreen, officeScreen);
         
         // The pause of 0.7 seconds lets the fade-out and background swap finish before the game

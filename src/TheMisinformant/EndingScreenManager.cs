@@ -27,7 +27,7 @@ public partial class EndingScreenManager : Node2D
 	private Transition transition;
 	private AnimationPlayer aniLetter;
 	private AnimationPlayer aniTrashTalk;
-	private AnimationPlayer buttonContainer;
+	private AnimationPlayer buttonContainerAni;
 	private Button continueButton;
 	private TTT trashTalk;
 	
@@ -51,7 +51,7 @@ public partial class EndingScreenManager : Node2D
 		officeScreen = GetParent().GetNode<TextureRect>("Office");
 		aniLetter = GetParent().GetNode<AnimationPlayer>("CompanyLetter/AnimationPlayer");
 		aniTrashTalk = GetParent().GetNode<AnimationPlayer>("TrashTalkTimes/AnimationPlayer");
-		buttonContainer = GetNode<AnimationPlayer>("Control/AnimationPlayerEndButtons");
+		buttonContainerAni = GetNode<AnimationPlayer>("Control/AnimationPlayerEndButtons");
 		continueButton = GetNode<Button>("Control/ButtonContainer/ContinueButton");
 		trashTalk = GetParent().GetNode<TTT>("TrashTalkTimes");
 		
@@ -83,7 +83,7 @@ public partial class EndingScreenManager : Node2D
 		await ToSignal(GetTree().CreateTimer(2.0, processAlways:true), "timeout");
 		AudioController.Instance.PlayPaper1();
 		await ToSignal(GetTree().CreateTimer(1.0, processAlways:true), "timeout");
-		buttonContainer.Play("fade_in");
+		buttonContainerAni.Play("fade_in");
 
 
 		// The flag clears only after the whole sequence, about 10.3 seconds after the call (2 +
@@ -116,7 +116,7 @@ public partial class EndingScreenManager : Node2D
 		AudioController.Instance.PlayPaper1();
 
 		await ToSignal(GetTree().CreateTimer(1.0, processAlways:true), "timeout");
-		buttonContainer.Play("fade_in");
+		buttonContainerAni.Play("fade_in");
 
 		gameScene.lossAlreadyTriggered = false;
 	}

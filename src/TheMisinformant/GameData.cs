@@ -140,7 +140,7 @@ namespace TheMisinformant
     public string flavour3 = "";
 
         public int CurrentArticleId { get; set; } = 0;
-        public bool ArticlesLoadedEventHandler { get; set; } = false;
+        public bool ArticlesLoaded { get; set; } = false;
         public int yearNow = 1;
         public int monthNow = 1;
         public int acceptedArticlesThisMonth = 0;

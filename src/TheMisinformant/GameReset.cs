@@ -27,21 +27,21 @@ public partial class GameReset : Node2D
         _newspaperInstance = GetNode<NewspaperScene>("/root/NewspaperScene");
         _monthlyReportInstance = GetNode<MonthlyReportScene>("/root/MonthlyReportScene");
 
-        GameScene();
-        GameData();
+        ResetGameScene();
+        ResetGameData();
     }
     
-    private void GameScene()
+    private void ResetGameScene()
     {
         gameScene.RemoveStamps();
         gameScene.CleanupInstance(ref _newspaperInstance);
         gameScene.CleanupInstance(ref _monthlyReportInstance);
     }
 
-    private void GameData()
+    private void ResetGameData()
     {
         gameData.CurrentArticleId = 0;
-        gameData.ArticlesLoadedEventHandler = false;
+        gameData.ArticlesLoaded = false;
 
         gameData.yearNow = 1;
         gameData.monthNow = 1;

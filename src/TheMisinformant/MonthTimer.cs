@@ -14,7 +14,7 @@ namespace TheMisinformant
         private AnimationPlayer continueButtonAni;
         private AnimationPlayer reportButtonsAni;
         private AnimationPlayer calendarAni;
-        private AnimationPlayer topUI;
+        private AnimationPlayer topUIAni;
         private AnimationPlayer gameOptionsAni;
         private GameOptions gameOptions;
         private string highScoreText = "";
@@ -40,7 +40,7 @@ namespace TheMisinformant
             continueButton = GetNode<Button>("../../../GameSceneButtonsCanvas/GameSceneButtons/ContinueButton");
             continueButtonAni = GetNode<AnimationPlayer>("../../../GameSceneButtonsCanvas/GameSceneButtons/AnimationPlayerContinueButton");
             calendarAni = GetNode<AnimationPlayer>("CalendarAni");
-            topUI = GetParent().GetParent().GetNode<AnimationPlayer>("AnimationPlayerTopUI");
+            topUIAni = GetParent().GetParent().GetNode<AnimationPlayer>("AnimationPlayerTopUI");
             gameOptionsAni = GetParent().GetParent().GetParent().GetNode<AnimationPlayer>("CanvasLayer/GameOptions/AnimationPlayer");
             gameOptions = GetParent().GetParent().GetParent().GetNode<GameOptions>("CanvasLayer/GameOptions");
             reportButtonsAni = GetNode<AnimationPlayer>("../../../GameSceneButtonsCanvas/GameSceneButtons/AnimationPlayerReportButtons");
@@ -180,7 +180,7 @@ namespace TheMisinformant
 
                             // Hides the top UI and closes the options panel so neither sits over
                             // the ending screen.
-                            topUI.Play("topUI");
+                            topUIAni.Play("topUI");
 
                             if (gameOptions.gameOptionsIsUp)
                             {
@@ -218,7 +218,7 @@ namespace TheMisinformant
 
                             GD.Print("Calling NewspaperDown and waiting it to finish. (->Lost month 6)");
                             gameScene.NewspaperDown();
-                            topUI.Play("topUI");
+                            topUIAni.Play("topUI");
                             if (gameOptions.gameOptionsIsUp)
                             {
                                 gameOptionsAni.Play("Options_Down");
@@ -231,7 +231,7 @@ namespace TheMisinformant
                             if (!hasYearPassed) //YEAR END VICTORY
                             {
                                 gameScene.isEndingVictoryActive = true;
-                                topUI.Play("topUI");
+                                topUIAni.Play("topUI");
                                 if (gameOptions.gameOptionsIsUp)
                                 {
                                     gameOptionsAni.Play("Options_Down");
@@ -356,7 +356,7 @@ namespace TheMisinformant
         /// </summary>
         public void ContinueAfterVictory()
         {
-            topUI.PlayBackwards("topUI");
+            topUIAni.PlayBackwards("topUI");
 
             // Reset day to start of new month
             day = 1;

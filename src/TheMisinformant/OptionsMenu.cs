@@ -9,12 +9,12 @@ namespace TheMisinformant
 
         public override void _Ready()
         {
-            // Obtener el botón NothingButton y conectarlo
-            Button NothingButton = GetNode<Button>("TextureRect/Button");
+            // Obtener el botón mainMenuButton y conectarlo
+            Button mainMenuButton = GetNode<Button>("TextureRect/Button");
             // The button at "TextureRect/Button" returns to the main menu. Both managers are
             // looked up afterwards, but the handler only runs on a later press, by which time they
             // are set.
-            NothingButton.Pressed += MainMenuButtonPressed;
+            mainMenuButton.Pressed += MainMenuButtonPressed;
 
             // Obtener el nodo SceneManager
             sceneManager = GetNode<SceneManager>("/root/SceneManager");
