@@ -13,7 +13,7 @@ namespace Tests
         private const string Paper = "NewspaperScene/AnimationPlayer";
 
         [Fact]
-        public void J2_NewGameBringsTheDeskMusicCalendarAndTheFirstArticle()
+        public void NewGameBringsTheDeskMusicCalendarAndTheFirstArticle()
         {
             using var s = new Session();
             s.Press("StartUp/Button");
@@ -36,7 +36,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_TutorialStepsThroughItsTextsAndPicturesThenStartsTheGame()
+        public void TutorialStepsThroughItsTextsAndPicturesThenStartsTheGame()
         {
             using var s = new Session(tutorial: true);
             s.NewGame();
@@ -62,7 +62,7 @@ namespace Tests
         [InlineData("Button", "StampTruth")]
         [InlineData("Button2", "StampFix")]
         [InlineData("Button3", "StampFake")]
-        public void J4_AChoiceStampsThePaperScoresItAndBringsTheNextArticle(string button, string stamp)
+        public void AChoiceStampsThePaperScoresItAndBringsTheNextArticle(string button, string stamp)
         {
             using var s = new Session();
             s.NewGame();
@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_MonthEndShowsTheReportAndContinueStartsTheNextMonth()
+        public void MonthEndShowsTheReportAndContinueStartsTheNextMonth()
         {
             using var s = new Session();
             s.NewGame();
@@ -119,7 +119,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_LossAsksForANameSavesItAndMainMenuResetsTheGame()
+        public void LossAsksForANameSavesItAndMainMenuResetsTheGame()
         {
             using var s = new Session();
             s.NewGame();
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_SixMonthsWinThenContinueReturnsToTheOfficeForMonthSevenAtTheNormalPace()
+        public void SixMonthsWinThenContinueReturnsToTheOfficeForMonthSevenAtTheNormalPace()
         {
             using var s = new Session();
             s.NewGame();
@@ -185,7 +185,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_InGameOptionsSaveOnBackAndMainMenuAsksBeforeResetting()
+        public void InGameOptionsSaveOnBackAndMainMenuAsksBeforeResetting()
         {
             using var s = new Session();
             s.NewGame();
@@ -216,7 +216,7 @@ namespace Tests
         [Theory]
         [InlineData("NewspaperScene", "Newspaper_Up_ani", "Newspaper_Down_ani")]
         [InlineData("MonthlyReportScene", "Report_Up_ani", "Report_Down_ani")]
-        public void J15_SceneRootsPlayTheirUpAndDownAnimations(string scene, string up, string down)
+        public void SceneRootsPlayTheirUpAndDownAnimations(string scene, string up, string down)
         {
             using var s = new Session(scene);
             var player = new AnimationPlayer { Name = "AnimationPlayer" };
@@ -229,7 +229,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_TrashTalkTimesSlidesToTheCentreAndBack()
+        public void TrashTalkTimesSlidesToTheCentreAndBack()
         {
             using var s = new Session("TrashTalkTimes");
             var paper = s.Node<TrashTalkTimes>("TrashTalkTimes");

@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_TheBoardSortsByTenureAccuracyAndNameKeepsFiveAndSaves()
+        public void TheBoardSortsByTenureAccuracyAndNameKeepsFiveAndSaves()
         {
             var file = "[" + string.Join(",", Entry("Eve", 1, 3, 50), Entry("Bob", 2, 1, 10), Entry("Cid", 1, 3, 90),
                 Entry("Ada", 1, 3, 50), Entry("Dan", 1, 2, 99), Entry("Fay", 1, 1, 100)) + "]";
@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_TheReaderListsTheEntriesTheManagerSaved()
+        public void TheReaderListsTheEntriesTheManagerSaved()
         {
             using var s = new Session("LeaderboardReader");
             LeaderboardManager.Instance.AddNewEntry("Anna", 1, 2, 40);

@@ -9,7 +9,7 @@ namespace Tests
         private const string Options = "MainMenu/MainMenuOptions";
 
         [Fact]
-        public void J1_StartButtonDissolvesToTheMainMenuWithItsAmbienceMusicLogoAndLamp()
+        public void StartButtonDissolvesToTheMainMenuWithItsAmbienceMusicLogoAndLamp()
         {
             using var s = new Session();
             Assert.True(s.Press("StartUp/Button"));
@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_MenuOptionsSetTheTutorialTheBusesAndOpenCreditsAndLeaderboard()
+        public void MenuOptionsSetTheTutorialTheBusesAndOpenCreditsAndLeaderboard()
         {
             using var s = new Session("MainMenu", leaderboard: "[{\"name\":\"Ola\",\"year\":1,\"month\":4,\"accuracy\":70}]");
             var settings = s.Node<SettingsManager>("SettingsManager");
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_DefaultsAreWrittenOnTheFirstStartAndTheSavedValuesLoadedOnTheNext()
+        public void DefaultsAreWrittenOnTheFirstStartAndTheSavedValuesLoadedOnTheNext()
         {
             using var s = new Session("MainMenu", tutorial: null);
             Assert.Matches(@"^\[Settings\]\n\nPlayTutorial=true\nMaster=0\.5\nMusic=0\.60*\d*\nSFX=1\.0\n$", s.SettingsText);
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_QuitEndsTheProgram()
+        public void QuitEndsTheProgram()
         {
             using var s = new Session("MainMenu");
             s.Press("MainMenu/VBoxContainer/Button3");
@@ -107,7 +107,7 @@ namespace Tests
         [Theory]
         [InlineData("OptionsMenu", "")]
         [InlineData("ZaldatiaOptionsMenu", "MenuMusic_in")]
-        public void J13_OptionsScreensReturnToTheMainMenu(string screen, string music)
+        public void OptionsScreensReturnToTheMainMenu(string screen, string music)
         {
             using var s = new Session(screen);
             Assert.Equal(music, s.Last("AudioController/AnimationPlayerMenuMusic"));
@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_MusicFadesByNameAndStopFadesOutOnlyTheLastSong()
+        public void MusicFadesByNameAndStopFadesOutOnlyTheLastSong()
         {
             using var s = new Session("MainMenu");
             var audio = AudioController.Instance;
@@ -138,7 +138,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_AmbiencePlaysByNameAndOnlyLossAndWinAmbienceFadeOut()
+        public void AmbiencePlaysByNameAndOnlyLossAndWinAmbienceFadeOut()
         {
             using var s = new Session("MainMenu");
             var audio = AudioController.Instance;
@@ -159,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_AudioPlayerLoopsUntilStopLoopThenPlaysOutItsPass()
+        public void AudioPlayerLoopsUntilStopLoopThenPlaysOutItsPass()
         {
             using var s = new Session("AudioPlayer");
             var player = s.Node<AudioPlayer>("AudioPlayer");

@@ -8,7 +8,7 @@ namespace Tests
     public class TestSceneTests
     {
         [Fact]
-        public void J16_WelnolioCountsDaysUntilTheMonthEndsAndContinueStartsTheNext()
+        public void WelnolioCountsDaysUntilTheMonthEndsAndContinueStartsTheNext()
         {
             using var s = new Session("Welnolio");
             s.Press("M_MainMenu/MenuButtons/NewGameButton");
@@ -43,7 +43,7 @@ namespace Tests
         [InlineData("MenuButtons/LeaderboardsButton", "M_Leaderboards")]
         [InlineData("MenuButtons/CreditsButton", "M_Credits")]
         [InlineData("SettingsButton", "M_Settings")]
-        public void J16_WelnolioMenuChangesToItsScreensAndExitEnds(string button, string screen)
+        public void WelnolioMenuChangesToItsScreensAndExitEnds(string button, string screen)
         {
             using var s = new Session("Welnolio");
             s.Press("M_MainMenu/" + button);
@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_ZaldatiaCyclesItsImagesTogglesItsRowsAndSetsTheSound()
+        public void ZaldatiaCyclesItsImagesTogglesItsRowsAndSetsTheSound()
         {
             using var s = new Session("Zaldatia");
             const string b = "Zaldatia/ButtonScript/";
@@ -88,7 +88,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J18_CounterCountsArticlesByTypeAndDifficulty()
+        public void CounterCountsArticlesByTypeAndDifficulty()
         {
             using var s = new Session("CounterScript");
             Assert.Contains("Fact Articles:\n  Difficulty 1: 2\n  Difficulty 2: 2\n  Difficulty 3: 2\nEdit Articles:", s.Output.Replace("\r", ""));
@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_RalravikSpawnsStampsAndDespawnsItsNewspaper()
+        public void RalravikSpawnsStampsAndDespawnsItsNewspaper()
         {
             using var s = new Session("Ralravik");
             Assert.False(s.Node<TextureRect>("Ralravik/TopUi/Icon1").Visible);
