@@ -121,7 +121,6 @@ public partial class EndSceneButtons : Control
     {
         AudioController.Instance.PlayButton();
         Input.VibrateHandheld(1, 1.0f);
-        var warning = GetNode<TextureRect>("WarningBox2");
         warning.Visible = false;        
     }
 

@@ -25,7 +25,7 @@ public partial class RalravikLogoFlicker : TextureRect
     {
         // NextDouble is in [0, 1), so the delay falls between 2 and just under 10 seconds; for
         // example, 0.5 gives 6 seconds.
-        timer.WaitTime = (float)random.NextDouble() * 8f + 2f;
+        timer.WaitTime = random.NextDouble() * 8f + 2f;
         timer.Start();
     }
 
